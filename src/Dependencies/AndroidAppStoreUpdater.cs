@@ -1,0 +1,37 @@
+using Android.App;
+using Android.Content;
+using SelmeLor.Dependencies;
+
+namespace SelmeLor.Droid.Dependencies
+{
+    /// <summary>
+    /// The Android implement for <see cref="IAppStoreUpdater"/>
+    /// </summary>
+	public class AndroidAppStoreUpdater : IAppStoreUpdater
+	{
+		/// <inheritdoc />
+		public void Open()
+		{
+			// Despite the name, this is the application context. The package name and
+			// StartActivity both come from it.
+			var appStoreIntent = Application.Context;
+
+			try
+			{
+				// A market URI pinned to the Play Store package, so no other store app handles it.
+				var playStoreIntent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("market://details?id=" + appStoreIntent.PackageName));
+				playStoreIntent.SetPackage("com.android.vending");
+				playStoreIntent.SetFlags(ActivityFlags.NewTask); //to solve issue "AndroidRuntimeException: No Activity Found."
+				appStoreIntent.StartActivity(playStoreIntent);
+			}
+			catch (ActivityNotFoundException)
+			{
+				//sometimes before the Playstore (packagename "com.android.vending") must be inistalled
+				var playStoreIntent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("https://play.google.com/store/apps/details?id=" + appStoreIntent.PackageName));
+				// Falls back to the Play Store web page when the Play Store app cannot handle the
+				// intent.
+				appStoreIntent.StartActivity(playStoreIntent);
+			}
+		}
+	}
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.Database;
+using Android.Net;
+using Android.Provider;
+using SelmeLor.Dependencies;
+using SelmeLor.Entities;
+using SelmeLor.Utilities;
+using Plugin.Permissions.Abstractions;
+using Xamarin.Forms;
+using ContactsContract=Android.Provider.ContactsContract;
+
+namespace SelmeLor.Droid.Dependencies
+{
+	public class AndroidContactStore : IContactStore, IRequiresPermissionDependency
+	{
+		public async Task<bool> RequestPermissions()
+		{
+			bool hasPermissions = await PermissionsManager.CheckPermissionsAsync(new[] { Permission.Contacts });
+			return hasPermissions;
+		}
+
+		/// <summary>
+		/// Email and phone entries are read in parallel and returned together; a person with both
+		/// appears once per value.
+		/// </summary>
+		public async Task<IEnumerable<Contact>> GetNew(DateTime createdDate)
+		{
+			//email contacts
+			var getEmailContactsTask = Task.Run(() => GetContactsInternal(createdDate, ContactsContract.CommonDataKinds.Email.ContentUri, ContactsContract.CommonDataKinds.Email.Address, ContactType.Email));
+			var getPhoneContactsTask = Task.Run(() => GetContactsInternal(createdDate, ContactsContract.CommonDataKinds.Phone.ContentUri, ContactsContract.CommonDataKinds.Phone.Number, ContactType.Phone));
+
+			await Task.WhenAll(getEmailContactsTask, getPhoneContactsTask);
+
+			return getEmailContactsTask.Result.Concat(getPhoneContactsTask.Result);
+		}
+
+		private IEnumerable<Contact> GetContactsInternal(DateTime fromDate, global::Android.Net.Uri contentUri, string valueColumn, ContactType contactType)
+		{
+			string[] projection =
+			{
+				ContactsContract.Data.InterfaceConsts.DisplayName,
+				valueColumn
+			};
+			
+			// The date becomes Unix milliseconds to match the contact timestamp column, e.g.
+			// 1970-01-01T00:00:01Z gives 1000.
+			long ticks = new DateTimeOffset(fromDate).ToUnixTimeMilliseconds();
+			
+			// Dates before 1970 give a negative value; clamping to 0 selects every contact.
+			if (ticks < 0)
+			{
+				ticks = 0;
+			}
+			
+			string selection = string.Format("{0} >= {1}", ContactsContract.Data.InterfaceConsts.ContactLastUpdatedTimestamp, ticks);
+			var loader = new CursorLoader(global::Android.App.Application.Context, contentUri, projection, selection, null, null);
+			ICursor contactsCursor = (ICursor)loader.LoadInBackground();
+
+			// An empty cursor yields no contacts. The query runs lazily, only when the result is
+			// enumerated.
+			if (contactsCursor.MoveToFirst())
+			{
+				do
+				{
+					yield return new Contact()
+					{
+						Name = contactsCursor.GetString(contactsCursor.GetColumnIndex(ContactsContract.Data.InterfaceConsts.DisplayName)),
+						Value = contactsCursor.GetString(contactsCursor.GetColumnIndex(valueColumn)),
+						ContactType = contactType
+					};
+				}
+				while (contactsCursor.MoveToNext());
+			}
+		}
+	}
+}
