@@ -2,6 +2,8 @@ using Android.App;
 using Android.Content;
 using SelmeLor.Dependencies;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SelmeLor.Droid.Dependencies.AndroidAppStoreUpdater))]
+
 namespace SelmeLor.Droid.Dependencies
 {
     /// <summary>

@@ -7,6 +7,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using static Plugin.CurrentActivity.CrossCurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SelmeLor.Droid.Dependencies.AndroidAudioPlayerView))]
+
 namespace SelmeLor.Droid.Dependencies
 {
 	/// <summary>

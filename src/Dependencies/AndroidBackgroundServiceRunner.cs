@@ -2,10 +2,11 @@ using Android.App;
 using Android.App.Job;
 using Android.Content;
 using SelmeLor.Dependencies;
-using SelmeLor.ExceptionHandling;
 using SelmeLor.Logging;
 using SelmeLor.Services;
 using Xamarin.Forms.Internals;
+
+[assembly: Xamarin.Forms.Dependency(typeof(SelmeLor.Droid.Dependencies.AndroidBackgroundServiceRunner))]
 
 namespace SelmeLor.Droid.Dependencies
 {

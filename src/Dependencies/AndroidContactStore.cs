@@ -14,6 +14,8 @@ using Plugin.Permissions.Abstractions;
 using Xamarin.Forms;
 using ContactsContract=Android.Provider.ContactsContract;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SelmeLor.Droid.Dependencies.AndroidContactStore))]
+
 namespace SelmeLor.Droid.Dependencies
 {
 	public class AndroidContactStore : IContactStore, IRequiresPermissionDependency

@@ -3,13 +3,15 @@ using Android.Content;
 using Android.OS;
 using SelmeLor.Dependencies;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SelmeLor.Droid.Dependencies.AndroidDeviceManager))]
+
 namespace SelmeLor.Droid.Dependencies
 {
 	public class AndroidDeviceManager : IDeviceManager
 	{
 		/// <summary>
-		/// A single static lock; calling KeepAwake again replaces the reference without releasing
-		/// the earlier lock.
+		/// A single static lock; calling KeepAwake again releases the earlier lock before taking
+		/// the new one.
 		/// </summary>
 		private static PowerManager.WakeLock WAKE_LOCK;
 		
@@ -38,6 +40,7 @@ namespace SelmeLor.Droid.Dependencies
 			Context ctx = global::Android.App.Application.Context;
 
 			var mgr = (PowerManager)ctx.GetSystemService(Context.PowerService);
+			ReleaseKeepAwake();
 			WAKE_LOCK = mgr.NewWakeLock(flag, "WakeLockTag");
 			WAKE_LOCK.Acquire();
 		}

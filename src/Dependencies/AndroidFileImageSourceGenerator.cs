@@ -6,6 +6,8 @@ using SelmeLor.UI;
 using Xamarin.Forms;
 using MediaFile = Plugin.Media.Abstractions.MediaFile;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SelmeLor.Droid.Dependencies.AndroidFileImageSourceGenerator))]
+
 namespace SelmeLor.Droid.Dependencies
 {
 	public class AndroidFileImageSourceGenerator : IFileImageSourceGenerator

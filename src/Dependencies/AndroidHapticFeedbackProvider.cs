@@ -2,6 +2,8 @@ using SelmeLor.Dependencies;
 using SelmeLor.Droid.ExtensionMethods;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SelmeLor.Droid.Dependencies.AndroidHapticFeedbackProvider))]
+
 namespace SelmeLor.Droid.Dependencies
 {
     public class AndroidHapticFeedbackProvider : IHapticFeedbackProvider

@@ -9,6 +9,8 @@ using SelmeLor.Resources;
 using Notification = Android.App.Notification;
 using NotificationCompat = Android.Support.V4.App.NotificationCompat;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SelmeLor.Droid.Dependencies.AndroidNotificationBuilder))]
+
 namespace SelmeLor.Droid.Dependencies
 {
 	public class AndroidNotificationBuilder : INotificationBuilder

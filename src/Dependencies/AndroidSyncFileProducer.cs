@@ -14,6 +14,8 @@ using SelmeLor.ExtensionsMethods;
 
 using Environment=Android.OS.Environment;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SelmeLor.Droid.Dependencies.AndroidSyncFileProducer))]
+
 namespace SelmeLor.Droid.Dependencies
 {
 	public class AndroidSyncFileProducer : ISyncFileProducer, IRequiresPermissionDependency
@@ -24,7 +26,7 @@ namespace SelmeLor.Droid.Dependencies
 		/// </summary>
 		public bool CanSync
 		{
-			get { return Environment.MediaMountedReadOnly.Equals(Environment.ExternalStorageState)
+			get { return Environment.MediaMounted.Equals(Environment.ExternalStorageState)
 			                        && PermissionsManager.CheckPermissionsAsync(new[] { Permission.Storage }).WaitForCompletion(10000); }
 		}
 

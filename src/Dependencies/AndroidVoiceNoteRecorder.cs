@@ -10,6 +10,8 @@ using Environment = Android.OS.Environment;
 using File = System.IO.File;
 using Path = System.IO.Path;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SelmeLor.Droid.Dependencies.AndroidVoiceNoteRecorder))]
+
 namespace SelmeLor.Droid.Dependencies
 {
 	public class AndroidVoiceNoteRecorder : IVoiceNoteRecorder
@@ -86,6 +88,11 @@ namespace SelmeLor.Droid.Dependencies
 			_recorder.FilePath = _currentAudioFileName;
 			_recorder.StartRecording();
 			_recordingTimer.Track();
+
+			if (transcribe)
+			{
+				AndroidSpeechRecognizer.StartRecognizing(OnSpeechRecognized);
+			}
 		}
 
 		public void Stop()

@@ -3,6 +3,8 @@ using Xamarin.Forms.Platform.Android;
 using global::Android.Views;
 using SelmeLor.Controls;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(SelmeLor.Controls.CustomScrollView), typeof(SelmeLor.Droid.Renderers.CustomScrollViewRenderer))]
+
 namespace SelmeLor.Droid.Renderers
 {
     /// <summary>

@@ -2,8 +2,11 @@ using Android.Webkit;
 using Android.Content;
 using Xamarin.Forms.Platform.Android;
 using Android.OS;
+using SelmeLor.Utilities;
 
 using Xamarin.Forms;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(SelmeLor.Controls.WebViewer), typeof(SelmeLor.Droid.Renderers.WebViewRender))]
 
 namespace SelmeLor.Droid.Renderers
 {
@@ -20,6 +23,26 @@ namespace SelmeLor.Droid.Renderers
         public WebViewRender (Context context)
             : base (context)
         {
+        }
+
+        /// <summary>
+        /// A new element gets the control's settings; the cookies follow the active account while
+        /// the renderer has an element.
+        /// </summary>
+        protected override void OnElementChanged (ElementChangedEventArgs<Xamarin.Forms.WebView> e)
+        {
+            base.OnElementChanged (e);
+
+            if (e.OldElement != null)
+            {
+                AccountManager.Instance.ActiveAccountChanged -= WebViewRender_ActiveAccountChanged;
+            }
+
+            if (e.NewElement != null)
+            {
+                SetupControlSettings ();
+                AccountManager.Instance.ActiveAccountChanged += WebViewRender_ActiveAccountChanged;
+            }
         }
 
         /// <summary>

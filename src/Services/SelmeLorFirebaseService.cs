@@ -5,6 +5,7 @@ using Firebase.Messaging;
 using SelmeLor.Dependencies;
 using SelmeLor.Droid.Dependencies;
 using SelmeLor.Utilities;
+using NotificationManager = SelmeLor.Utilities.NotificationManager;
 
 namespace SelmeLor.Droid.Services
 {
