@@ -17,7 +17,7 @@ namespace SelmeLor.Droid
 			CreateNotificationChannel();
 
 			// A tapped notification starts the activity with its action argument as an extra.
-			if (Intent?.Extras != null)
+			if (Intent.Extras != null)
 			{
 				NotificationHelper.ProcessNotificationData(Intent.Extras);
 			}

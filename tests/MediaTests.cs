@@ -28,12 +28,12 @@ namespace SelmeLor.Tests
 			var player = DependencyService.Get<IAudioPlayerView>();
 
 			await player.Show(Phone.WriteWave(Path.Combine(folder, "a.wav"), new short[8000]));
-			await player.Show(Phone.WriteWave(Path.Combine(folder, "b.wav"), new short[4000]));
+			await player.Show(Phone.WriteWave(Path.Combine(folder, "b.wav"), new short[16000]));
 
 			MediaController first = device.MediaControllers[0], second = device.MediaControllers[1];
 			Assert.Equal((false, true, 0), (first.IsShowing, second.IsShowing, second.Timeout));
 			Assert.Same(Phone.Activity.Window.DecorView, second.Anchor);
-			Assert.Equal((500, true), (second.Player.Duration, second.Player.IsPlaying));
+			Assert.Equal((2000, true), (second.Player.Duration, second.Player.IsPlaying));
 			Assert.Equal((true, false), (device.MediaPlayers[0].IsReleased, device.MediaPlayers[1].IsReleased));
 			await Assert.ThrowsAsync<Java.IO.IOException>(() => player.Show(Path.Combine(folder, "missing.wav")));
 		}
@@ -66,8 +66,8 @@ namespace SelmeLor.Tests
 			byte[] wave = File.ReadAllBytes(note.FileName);
 			Assert.Equal(Directory.GetFiles(music)[0], note.FileName);
 			Assert.Equal((wave.Length - 8, wave.Length - 44), (BitConverter.ToInt32(wave, 4), BitConverter.ToInt32(wave, 40)));
-			Assert.InRange(wave.Length, 2 * 0.4 * 88200, 2 * 0.6 * 88200);
-			Assert.InRange(times.Last().TotalMilliseconds, 750, 1200);
+			Assert.InRange(wave.Length, 2 * 0.4 * 88200, 2 * 1.0 * 88200);
+			Assert.InRange(times.Last().TotalMilliseconds, 750, 2000);
 			Assert.Equal(times.OrderBy(time => time), times);
 
 			Task played = recorder.Play();

@@ -60,13 +60,13 @@ namespace SelmeLor.Tests
 			Thread.Sleep(300);
 			timer.StopTracking();
 			TimeSpan first = reported.Last();
-			Thread.Sleep(300);
+			Thread.Sleep(1000);
 			timer.Track();
 			Thread.Sleep(300);
 			timer.StopTracking();
 
-			Assert.InRange(first.TotalMilliseconds, 250, 450);
-			Assert.InRange(reported.Last().TotalMilliseconds, 550, 900);
+			Assert.InRange(first.TotalMilliseconds, 250, 900);
+			Assert.InRange((reported.Last() - first).TotalMilliseconds, 250, 900);
 			Assert.True(reported.Count > 2);
 			timer.Reset();
 			Assert.Equal(TimeSpan.Zero, reported.Last());

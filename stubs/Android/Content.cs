@@ -157,11 +157,9 @@ namespace Android.Content
 	{
 		public ComponentName(Context context, Java.Lang.Class cls)
 		{
-			PackageName = context.PackageName;
 			Class = cls;
 		}
 
-		public string PackageName { get; }
 		internal Java.Lang.Class Class { get; }
 	}
 

@@ -54,7 +54,6 @@ namespace Android.Speech
 		public IRecognitionListener Listener { get; private set; }
 		public bool IsListening { get; private set; }
 		public bool IsDestroyed { get; private set; }
-		public Intent RecognizerIntent { get; private set; }
 
 		public static SpeechRecognizer CreateSpeechRecognizer(Context context)
 		{
@@ -70,7 +69,6 @@ namespace Android.Speech
 
 		public void StartListening(Intent recognizerIntent)
 		{
-			RecognizerIntent = recognizerIntent;
 			IsListening = true;
 		}
 

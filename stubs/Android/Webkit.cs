@@ -82,7 +82,6 @@ namespace Android.Webkit
 		}
 
 		public WebSettings Settings { get; } = new WebSettings();
-		public string Url { get; private set; }
 		public string Title { get; private set; }
 		/// <summary>The link that has the focus on the page (the host sets it).</summary>
 		public string FocusedLink { get; set; }
@@ -150,7 +149,6 @@ namespace Android.Webkit
 
 		private void Finish(string url, string title)
 		{
-			Url = url;
 			Title = title;
 			_client?.OnPageFinished(this, url);
 		}
