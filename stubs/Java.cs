@@ -78,6 +78,11 @@ namespace Java.Util
 
 		private string _tag;
 
+		public string ToLanguageTag()
+		{
+			return _tag;
+		}
+
 		public override string ToString()
 		{
 			return _tag;

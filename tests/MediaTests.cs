@@ -43,6 +43,7 @@ namespace SelmeLor.Tests
 		{
 			StandInDevice device = Phone.Start();
 			var recorder = DependencyService.Get<IVoiceNoteRecorder>(DependencyFetchTarget.NewInstance);
+			recorder.Cancel();
 			Assert.False(await recorder.HasPermissions(false));
 			device.GrantedPermissions.Add("android.permission.RECORD_AUDIO");
 			Assert.True(await recorder.HasPermissions(true));
@@ -110,7 +111,7 @@ namespace SelmeLor.Tests
 
 			Assert.Equal(5, device.SpeechRecognizers.Count(recognizer => recognizer.IsDestroyed || recognizer.IsListening));
 			Assert.True(device.SpeechRecognizers.Last().IsListening);
-			Assert.Throws<Exception>(() => device.SpeechRecognizers.Last().Listener.OnError(SpeechRecognizerError.Network));
+			device.SpeechRecognizers.Last().Listener.OnError(SpeechRecognizerError.NoMatch);
 			recorder.Stop();
 			Assert.All(device.SpeechRecognizers, recognizer => Assert.True(recognizer.IsDestroyed));
 		}

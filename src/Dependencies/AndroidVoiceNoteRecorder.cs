@@ -40,7 +40,7 @@ namespace SelmeLor.Droid.Dependencies
 		/// </summary>
 		public void Cancel()
 		{
-			_recordingTimer.Reset();
+			_recordingTimer?.Reset();
 
 			if (File.Exists(_mainOutputFileName))
 			{
@@ -52,6 +52,7 @@ namespace SelmeLor.Droid.Dependencies
 
 		public Task Play()
 		{
+			_playerCompletionSource?.SetResult(true);
 			_player = new AudioPlayer();
 			_player.FinishedPlaying += player_Completion;
 			_player.Play(_mainOutputFileName);

@@ -72,8 +72,8 @@ namespace SelmeLor.Droid.Utilities
             {
                 switch (error)
                 {
-                    // Only these errors restart listening. Any other error throws from inside the
-                    // callback.
+                    // Only these errors restart listening. Any other error ends dictation; the
+                    // recording goes on.
                     case SpeechRecognizerError.Client:
                     case SpeechRecognizerError.SpeechTimeout:
                     case SpeechRecognizerError.RecognizerBusy:
@@ -87,7 +87,7 @@ namespace SelmeLor.Droid.Utilities
                         }
                         break;
                     default:
-                        throw new Exception(string.Format("Could not start speech recognizer - ERROR: {0}", error));
+                        break;
                 }
             }
 
@@ -208,8 +208,8 @@ namespace SelmeLor.Droid.Utilities
         private static Intent CreateSpeechIntent()
         {
             Intent intent = new Intent(RecognizerIntent.ActionRecognizeSpeech);
-            intent.PutExtra(RecognizerIntent.ExtraLanguagePreference, Locale.Default);
-            intent.PutExtra(RecognizerIntent.ExtraLanguage, Locale.Default);
+            intent.PutExtra(RecognizerIntent.ExtraLanguagePreference, Locale.Default.ToLanguageTag());
+            intent.PutExtra(RecognizerIntent.ExtraLanguage, Locale.Default.ToLanguageTag());
 
             intent.PutExtra(RecognizerIntent.ExtraLanguageModel, RecognizerIntent.LanguageModelFreeForm);
             intent.PutExtra(RecognizerIntent.ExtraCallingPackage, Application.Context.PackageName);
