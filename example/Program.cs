@@ -13,6 +13,7 @@ StandInDevice device = Application.Boot("com.britelio.SelmeLor", Directory.Creat
 SelmeLor.Utilities.NotificationManager.Instance.ActionArgumentReceived += (sender, value) => Console.WriteLine("action argument handed on: " + value);
 
 var intent = new Intent(Application.Context, typeof(MainActivity));
+intent.AddFlags(ActivityFlags.NewTask);
 
 foreach (string argument in args)
 {

@@ -94,6 +94,7 @@ namespace SelmeLor.Tests
 
 			Assert.Equal(new[] { ("Ann", "ann@example.org", ContactType.Email), ("Ann", "+15550100", ContactType.Phone) }, recent);
 			Assert.Equal(3, all.Count());
+			Assert.Equal(4, device.ContentResolver.Cursors.Count(cursor => cursor.IsClosed));
 		}
 
 		[Fact]

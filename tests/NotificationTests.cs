@@ -18,6 +18,7 @@ namespace SelmeLor.Tests
 		{
 			StandInDevice device = Phone.Start();
 
+			DependencyService.Get<INotificationBuilder>().AddLocalNotification("Bo shared a note", "Shared", new KeyValuePair<string, string>("action_open", "note-8"));
 			DependencyService.Get<INotificationBuilder>().AddLocalNotification("Ann shared a note", "Shared", new KeyValuePair<string, string>("action_open", "note-9"));
 
 			Notification posted = Assert.Single(device.NotificationManager.Posted.Values);

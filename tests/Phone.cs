@@ -34,6 +34,7 @@ namespace SelmeLor.Tests
 			Device = Application.Boot("com.britelio.SelmeLor", Directory.CreateTempSubdirectory("selmelor-test").FullName);
 			HandedOn.Clear();
 			var intent = new Intent(Application.Context, typeof(MainActivity));
+			intent.AddFlags(ActivityFlags.NewTask);
 
 			for (int i = 0; i < extras.Length; i += 2)
 			{

@@ -32,6 +32,7 @@ namespace SelmeLor.Droid.Dependencies
 				var playStoreIntent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("https://play.google.com/store/apps/details?id=" + appStoreIntent.PackageName));
 				// Falls back to the Play Store web page when the Play Store app cannot handle the
 				// intent.
+				playStoreIntent.SetFlags(ActivityFlags.NewTask);
 				appStoreIntent.StartActivity(playStoreIntent);
 			}
 		}

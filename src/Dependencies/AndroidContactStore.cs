@@ -33,8 +33,8 @@ namespace SelmeLor.Droid.Dependencies
 		public async Task<IEnumerable<Contact>> GetNew(DateTime createdDate)
 		{
 			//email contacts
-			var getEmailContactsTask = Task.Run(() => GetContactsInternal(createdDate, ContactsContract.CommonDataKinds.Email.ContentUri, ContactsContract.CommonDataKinds.Email.Address, ContactType.Email));
-			var getPhoneContactsTask = Task.Run(() => GetContactsInternal(createdDate, ContactsContract.CommonDataKinds.Phone.ContentUri, ContactsContract.CommonDataKinds.Phone.Number, ContactType.Phone));
+			var getEmailContactsTask = Task.Run(() => GetContactsInternal(createdDate, ContactsContract.CommonDataKinds.Email.ContentUri, ContactsContract.CommonDataKinds.Email.Address, ContactType.Email).ToList());
+			var getPhoneContactsTask = Task.Run(() => GetContactsInternal(createdDate, ContactsContract.CommonDataKinds.Phone.ContentUri, ContactsContract.CommonDataKinds.Phone.Number, ContactType.Phone).ToList());
 
 			await Task.WhenAll(getEmailContactsTask, getPhoneContactsTask);
 
@@ -63,20 +63,27 @@ namespace SelmeLor.Droid.Dependencies
 			var loader = new CursorLoader(global::Android.App.Application.Context, contentUri, projection, selection, null, null);
 			ICursor contactsCursor = (ICursor)loader.LoadInBackground();
 
-			// An empty cursor yields no contacts. The query runs lazily, only when the result is
-			// enumerated.
-			if (contactsCursor.MoveToFirst())
+			// An empty cursor yields no contacts. The query runs when the result is enumerated, and
+			// the cursor is closed when the enumeration ends.
+			try
 			{
-				do
+				if (contactsCursor.MoveToFirst())
 				{
-					yield return new Contact()
+					do
 					{
-						Name = contactsCursor.GetString(contactsCursor.GetColumnIndex(ContactsContract.Data.InterfaceConsts.DisplayName)),
-						Value = contactsCursor.GetString(contactsCursor.GetColumnIndex(valueColumn)),
-						ContactType = contactType
-					};
+						yield return new Contact()
+						{
+							Name = contactsCursor.GetString(contactsCursor.GetColumnIndex(ContactsContract.Data.InterfaceConsts.DisplayName)),
+							Value = contactsCursor.GetString(contactsCursor.GetColumnIndex(valueColumn)),
+							ContactType = contactType
+						};
+					}
+					while (contactsCursor.MoveToNext());
 				}
-				while (contactsCursor.MoveToNext());
+			}
+			finally
+			{
+				contactsCursor.Close();
 			}
 		}
 	}

@@ -32,8 +32,8 @@ namespace SelmeLor.Droid.Dependencies
 			}
 
 			// OneShot lets the intent be used once; request code 0 means notifications share the
-			// same pending intent slot.
-			PendingIntent pi = PendingIntent.GetActivity(ctx, 0, intent, PendingIntentFlags.OneShot);
+			// same pending intent slot, and UpdateCurrent puts this notification's extras in it.
+			PendingIntent pi = PendingIntent.GetActivity(ctx, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
 			NotificationCompat.Builder notificationBuilder = new NotificationCompat.Builder(ctx, DroidGlobals.DEFAULT_NOTIFICATION_CHANNEL_ID)
 			                                                 .SetContentTitle(title ?? ResourceStrings.DefaultNotificationTitle)

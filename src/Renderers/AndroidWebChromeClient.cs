@@ -68,6 +68,7 @@ namespace SelmeLor.Droid.Renderers
         public static void OpenWebBrowser (Uri uri)
         {
             var intent = new Intent (Intent.ActionView, uri);
+            intent.AddFlags (ActivityFlags.NewTask);
             Application.Context.StartActivity (intent);
         }
 

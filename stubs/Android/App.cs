@@ -39,6 +39,7 @@ namespace Android.App
 		public PowerManager PowerManager { get; } = new PowerManager();
 		public ContentResolver ContentResolver { get; } = new ContentResolver();
 		public CookieManager CookieManager { get; } = new CookieManager();
+		internal Dictionary<string, PendingIntent> PendingIntents { get; } = new Dictionary<string, PendingIntent>();
 	}
 
 	public class Application : Context
@@ -118,30 +119,58 @@ namespace Android.App
 	[Flags]
 	public enum PendingIntentFlags
 	{
+		UpdateCurrent = 0x08000000,
 		OneShot = 0x40000000
 	}
 
+	/// <summary>
+	/// As on Android, asking again with the same request code and an intent that differs only in
+	/// extras and flags gives back the live pending intent, with its old extras unless UpdateCurrent
+	/// is set; a OneShot one is cancelled by its send.
+	/// </summary>
 	public sealed class PendingIntent : Java.Lang.Object
 	{
 		private readonly Context _context;
+		private readonly string _key;
+		private readonly PendingIntentFlags _flags;
 
-		private PendingIntent(Context context, Intent intent)
+		private PendingIntent(Context context, string key, Intent intent, PendingIntentFlags flags)
 		{
 			_context = context;
+			_key = key;
 			Intent = intent;
+			_flags = flags;
 		}
 
-		public Intent Intent { get; }
+		public Intent Intent { get; private set; }
 
 		public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
 		{
-			return new PendingIntent(context, intent);
+			var key = $"{requestCode} {intent.ActivityType} {intent.Action} {intent.Data} {intent.Package}";
+			Dictionary<string, PendingIntent> live = StandInDevice.Current.PendingIntents;
+
+			if (live.TryGetValue(key, out PendingIntent existing))
+			{
+				if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
+				{
+					existing.Intent = intent;
+				}
+
+				return existing;
+			}
+
+			return live[key] = new PendingIntent(context, key, intent, flags);
 		}
 
 		/// <summary>What a tap on the notification does: starts the intent.</summary>
 		public void Send()
 		{
-			_context.StartActivity(Intent);
+			if (_flags.HasFlag(PendingIntentFlags.OneShot))
+			{
+				StandInDevice.Current.PendingIntents.Remove(_key);
+			}
+
+			_context.Deliver(Intent);
 		}
 	}
 

@@ -1,5 +1,6 @@
-// Stand-in for Mono.Android's Android.Content, Android.Content.PM, Android.Database and Android.Net:
-// contexts that all reach the one stand-in device, intents, and a content resolver over rows the host fills.
+// Stand-in for Mono.Android's Android.Content, Android.Content.PM, Android.Database, Android.Net and
+// Android.Util's AndroidRuntimeException: contexts that all reach the one stand-in device, intents, and a
+// content resolver over rows the host fills.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,10 +52,23 @@ namespace Android.Content
 		}
 
 		/// <summary>
+		/// As on Android 9 and later, a context that is not an activity needs the new-task flag.
+		/// </summary>
+		public void StartActivity(Intent intent)
+		{
+			if (!(this is Activity) && !intent.Flags.HasFlag(ActivityFlags.NewTask))
+			{
+				throw new Android.Util.AndroidRuntimeException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag.");
+			}
+
+			Deliver(intent);
+		}
+
+		/// <summary>
 		/// An intent for one of the app's activities creates it and runs OnCreate; one pinned to a
 		/// package the device lacks throws; any other goes to another app (recorded for the host).
 		/// </summary>
-		public void StartActivity(Intent intent)
+		internal void Deliver(Intent intent)
 		{
 			StandInDevice device = StandInDevice.Current;
 
@@ -82,7 +96,7 @@ namespace Android.Content
 		NewTask = 0x10000000
 	}
 
-	public class ActivityNotFoundException : Exception
+	public class ActivityNotFoundException : Android.Util.AndroidRuntimeException
 	{
 		public ActivityNotFoundException(string message) : base(message)
 		{
@@ -194,6 +208,9 @@ namespace Android.Content
 		/// Selection takes the one form the app uses, "column >= number" (or none); the cursor holds
 		/// the projected columns of the matching rows.
 		/// </summary>
+		/// <summary>Every cursor handed out, for the host to see that each was closed.</summary>
+		public IList<ICursor> Cursors { get; } = new List<ICursor>();
+
 		public ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
 		{
 			IEnumerable<ContentValues> rows;
@@ -217,7 +234,13 @@ namespace Android.Content
 				rows = rows.Where(row => row.TryGetValue(column, out object value) && Convert.ToInt64(value) >= bound);
 			}
 
-			return new ListCursor(projection, rows.Select(row => projection.Select(column => row.TryGetValue(column, out object value) ? value : null).ToArray()).ToList());
+			var cursor = new ListCursor(projection, rows.Select(row => projection.Select(column => row.TryGetValue(column, out object value) ? value : null).ToArray()).ToList());
+			lock (Cursors)
+			{
+				Cursors.Add(cursor);
+			}
+
+			return cursor;
 		}
 
 		private sealed class ListCursor : Java.Lang.Object, ICursor
@@ -225,6 +248,8 @@ namespace Android.Content
 			private readonly string[] _columns;
 			private readonly List<object[]> _rows;
 			private int _position = -1;
+
+			public bool IsClosed { get; private set; }
 
 			public ListCursor(string[] columns, List<object[]> rows)
 			{
@@ -252,6 +277,11 @@ namespace Android.Content
 			public string GetString(int columnIndex)
 			{
 				return _rows[_position][columnIndex]?.ToString();
+			}
+
+			public void Close()
+			{
+				IsClosed = true;
 			}
 		}
 	}
@@ -299,6 +329,18 @@ namespace Android.Database
 		bool MoveToNext();
 		int GetColumnIndex(string columnName);
 		string GetString(int columnIndex);
+		bool IsClosed { get; }
+		void Close();
+	}
+}
+
+namespace Android.Util
+{
+	public class AndroidRuntimeException : Exception
+	{
+		public AndroidRuntimeException(string message) : base(message)
+		{
+		}
 	}
 }
 
