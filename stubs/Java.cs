@@ -82,11 +82,6 @@ namespace Java.Util
 		{
 			return _tag;
 		}
-
-		public override string ToString()
-		{
-			return _tag;
-		}
 	}
 }
 

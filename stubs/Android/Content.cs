@@ -158,7 +158,6 @@ namespace Android.Content
 		public Intent PutExtra(string name, string value) => Put(name, value);
 		public Intent PutExtra(string name, int value) => Put(name, value);
 		public Intent PutExtra(string name, bool value) => Put(name, value);
-		public Intent PutExtra(string name, Java.Lang.Object value) => Put(name, value);
 
 		private Intent Put(string name, object value)
 		{
@@ -204,13 +203,13 @@ namespace Android.Content
 			}
 		}
 
+		/// <summary>Every cursor handed out, for the host to see that each was closed.</summary>
+		public IList<ICursor> Cursors { get; } = new List<ICursor>();
+
 		/// <summary>
 		/// Selection takes the one form the app uses, "column >= number" (or none); the cursor holds
 		/// the projected columns of the matching rows.
 		/// </summary>
-		/// <summary>Every cursor handed out, for the host to see that each was closed.</summary>
-		public IList<ICursor> Cursors { get; } = new List<ICursor>();
-
 		public ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
 		{
 			IEnumerable<ContentValues> rows;
