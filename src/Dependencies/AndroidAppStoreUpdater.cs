@@ -14,26 +14,25 @@ namespace SelmeLor.Droid.Dependencies
 		/// <inheritdoc />
 		public void Open()
 		{
-			// Despite the name, this is the application context. The package name and
-			// StartActivity both come from it.
-			var appStoreIntent = Application.Context;
+			// The package name and StartActivity both come from the application context.
+			var context = Application.Context;
 
 			try
 			{
 				// A market URI pinned to the Play Store package, so no other store app handles it.
-				var playStoreIntent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("market://details?id=" + appStoreIntent.PackageName));
+				var playStoreIntent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("market://details?id=" + context.PackageName));
 				playStoreIntent.SetPackage("com.android.vending");
 				playStoreIntent.SetFlags(ActivityFlags.NewTask); //to solve issue "AndroidRuntimeException: No Activity Found."
-				appStoreIntent.StartActivity(playStoreIntent);
+				context.StartActivity(playStoreIntent);
 			}
 			catch (ActivityNotFoundException)
 			{
 				//sometimes before the Playstore (packagename "com.android.vending") must be inistalled
-				var playStoreIntent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("https://play.google.com/store/apps/details?id=" + appStoreIntent.PackageName));
+				var playStoreIntent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("https://play.google.com/store/apps/details?id=" + context.PackageName));
 				// Falls back to the Play Store web page when the Play Store app cannot handle the
 				// intent.
 				playStoreIntent.SetFlags(ActivityFlags.NewTask);
-				appStoreIntent.StartActivity(playStoreIntent);
+				context.StartActivity(playStoreIntent);
 			}
 		}
 	}
