@@ -66,8 +66,8 @@ namespace SelmeLor.Droid.Renderers
             Control.Settings.SetSupportMultipleWindows (true);
             Control.Settings.MinimumFontSize = 0; //Called to ensure Android's minimum font size overrides and defaults set in CSS
 
-            // Applies only below API level 21.
-            if ((int)Build.VERSION.SdkInt < 21)
+            // Applies only below Lollipop (API level 21).
+            if (Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
             {
                 Control.Settings.UseWideViewPort = true;
             }
