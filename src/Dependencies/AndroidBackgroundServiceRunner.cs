@@ -34,8 +34,9 @@ namespace SelmeLor.Droid.Dependencies
             var jobScheduler = (JobScheduler)Android.App.Application.Context.GetSystemService(Context.JobSchedulerService);
             int result = jobScheduler.Schedule(jobInfo);
 
-            // Schedule returns the job id on success, so any other value means scheduling failed.
-            if (JOB_SERVICE_ID != result)
+            // Schedule returns ResultSuccess when the job is scheduled, so any other value means
+            // scheduling failed.
+            if (JobScheduler.ResultSuccess != result)
             {
                 LogManager.LogAsError("Error scheduling job service", null);
             }
