@@ -22,8 +22,7 @@ namespace SelmeLor.Droid.Dependencies
 	{
 		public async Task<bool> RequestPermissions()
 		{
-			bool hasPermissions = await PermissionsManager.CheckPermissionsAsync(new[] { Permission.Contacts });
-			return hasPermissions;
+			return await PermissionsManager.CheckPermissionsAsync(new[] { Permission.Contacts });
 		}
 
 		/// <summary>

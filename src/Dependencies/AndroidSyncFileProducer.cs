@@ -32,8 +32,7 @@ namespace SelmeLor.Droid.Dependencies
 
 		public async Task<bool> RequestPermissions()
 		{
-			bool hasPermissions = await PermissionsManager.CheckPermissionsAsync(new[] { Permission.Storage });
-			return hasPermissions;
+			return await PermissionsManager.CheckPermissionsAsync(new[] { Permission.Storage });
 		}
 
 		public IEnumerable<SyncFileDirectoryInfo> GetChildDirectories(string directoryPath)

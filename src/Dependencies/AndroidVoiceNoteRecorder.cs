@@ -30,8 +30,7 @@ namespace SelmeLor.Droid.Dependencies
 
 		public async Task<bool> HasPermissions(bool transcribe)
 		{
-			bool hasPermission = await PermissionsManager.CheckRecordVoicePermissionAsync(transcribe);
-			return hasPermission;
+			return await PermissionsManager.CheckRecordVoicePermissionAsync(transcribe);
 		}
 
 		/// <summary>

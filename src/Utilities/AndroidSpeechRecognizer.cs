@@ -59,7 +59,7 @@ namespace SelmeLor.Droid.Utilities
                     // Sends one space only if this session produced text. This keeps the next
                     // session's words from running into the last word.
                     if (_currentIndex > 0)
-                        _cbFunc(string.Concat(" "));
+                        _cbFunc(" ");
 
                     _currentIndex = 0;
                     // Runs under the lock, so a partial result cannot use the old index against
