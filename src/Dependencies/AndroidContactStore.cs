@@ -50,15 +50,15 @@ namespace SelmeLor.Droid.Dependencies
 			
 			// The date becomes Unix milliseconds to match the contact timestamp column, e.g.
 			// 1970-01-01T00:00:01Z gives 1000.
-			long ticks = new DateTimeOffset(fromDate).ToUnixTimeMilliseconds();
+			long unixMilliseconds = new DateTimeOffset(fromDate).ToUnixTimeMilliseconds();
 			
 			// Dates before 1970 give a negative value; clamping to 0 selects every contact.
-			if (ticks < 0)
+			if (unixMilliseconds < 0)
 			{
-				ticks = 0;
+				unixMilliseconds = 0;
 			}
 			
-			string selection = string.Format("{0} >= {1}", ContactsContract.Data.InterfaceConsts.ContactLastUpdatedTimestamp, ticks);
+			string selection = string.Format("{0} >= {1}", ContactsContract.Data.InterfaceConsts.ContactLastUpdatedTimestamp, unixMilliseconds);
 			var loader = new CursorLoader(global::Android.App.Application.Context, contentUri, projection, selection, null, null);
 			ICursor contactsCursor = (ICursor)loader.LoadInBackground();
 
